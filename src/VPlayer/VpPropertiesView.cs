@@ -1,0 +1,58 @@
+using Assets.Core.Extensions;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Assets.Core.VPlayer
+{
+    public class PropertyView
+    {
+        public string Id;
+        public string Name;
+        public int DefaultWeight;
+        public bool IsSingle;
+        public bool HasElementsList;
+    }
+
+    /// <summary>
+    /// Property descriptions keyed by id, loaded from a data file path.
+    /// </summary>
+    public class VpPropertiesView
+    {
+        private readonly string _propertiesJSON;
+
+        public readonly Dictionary<string, PropertyView> Properties = new Dictionary<string, PropertyView>();
+
+        public VpPropertiesView()
+        {
+            _propertiesJSON = Application.dataPath + "/Core/VPlayer/Properties.json";
+            Load();
+        }
+
+        public PropertyView this[string key]
+        {
+            get { return Properties[key]; }
+            set { Properties[key] = value; }
+        }
+
+        private void Load()
+        {
+        }
+
+        /// <summary>
+        /// Adding an id that is already present throws; IsSingle defaults to true when "is_single"
+        /// is missing, HasElementsList to false.
+        /// </summary>
+        private void AddProperty(string key, object value)
+        {
+            var value1 = new Dictionary<string, object>((IDictionary<string, object>) value);
+            Properties.Add(key, new PropertyView
+            {
+                Id = key,
+                Name = value1.GetString("name", string.Empty),
+                DefaultWeight = value1.GetInt("default_weight"),
+                IsSingle = value1.GetBool("is_single", true),
+                HasElementsList = value1.GetBool("has_elements_list")
+            });
+        }
+    }
+}
