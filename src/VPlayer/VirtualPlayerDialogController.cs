@@ -188,20 +188,21 @@ namespace Assets.Core.VPlayer
 
         public void Play()
         {
-            // Cleared at once so a second click cannot start an overlapping series.
             if (!_prepared) return;
-            _prepared = false;
             ProgressLabel.enabled = true;
             ProgressLabel.text = "0";
 
-            // int.Parse throws on empty or non-numeric input; zero or negative counts just return
-            // with _prepared already false.
+            // int.Parse throws on empty or non-numeric input; zero or negative counts just return.
+            // Either way Start stays ready for a good count.
             _playCount = int.Parse(AttempsInput.text);
 
             if (_playCount <= 0)
             {
                 return;
             }
+
+            // Cleared once the count is good, so a second click cannot start an overlapping series.
+            _prepared = false;
 
             _currentGameCount = 0;
             StartButton.interactable = false;

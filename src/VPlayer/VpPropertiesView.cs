@@ -36,6 +36,10 @@ namespace Assets.Core.VPlayer
 
         private void Load()
         {
+            foreach (var property in JsonData.ParseFile(_propertiesJSON))
+            {
+                AddProperty(property.Key, property.Value);
+            }
         }
 
         /// <summary>

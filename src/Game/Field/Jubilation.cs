@@ -97,9 +97,8 @@ namespace Assets.Core.Game.Field
 
         private void FinishTurn()
         {
-            // Once a game-over flag is set, turn ends are ignored unless a victory is pending;
-            // neither _prevGameover nor _isVictory is set in the shown code, so as written this
-            // guard never returns.
+            // Once the victory animation has ended (_prevGameover), turn ends are ignored unless a
+            // victory is pending (_isVictory, from the victory animation's start).
             if (!_isVictory && _prevGameover)
                 return;
             int index;
@@ -172,10 +171,12 @@ namespace Assets.Core.Game.Field
 
         private void VictoryTurnEnd()
         {
+            _prevGameover = true;
         }
 
         private void VictoryTurnStart()
         {
+            _isVictory = true;
         }
 
         /// <summary>

@@ -11,7 +11,6 @@ using Assets.Core.Models.Match3.tasks.views;
 using Assets.Core.Models.Match3View.elements;
 using Assets.Core.Models.PvEMaps.complexity;
 using Assets.Core.Models.PvEMaps.zones.battles.cells;
-using Assets.game;
 using Assets.game.match3.model.skinnerBox;
 using UnityEngine;
 

@@ -24,14 +24,14 @@ namespace Assets.Core.Models.Match3
 		
 		public object GetRandom()
 		{
-			// Dictionary enumeration order sets which key owns which range. The >= check lets a
-			// roll equal to the total match the last key, and null is returned only when no
-			// weights exist.
+			// Dictionary enumeration order sets which key owns which range. The roll runs from 0 up
+			// to the total, not including it, so a key owns the rolls from the previous threshold up
+			// to its own, not including it; null is returned only when no weights exist.
 			var maxWeight = _contentWeight.Values.Sum();
 			var randomValue = _random != null ? _random.FromRange(maxWeight) : Random.Range(0, maxWeight);
 			foreach (var kvp in _contentRandoms)
 			{
-				if (kvp.Value >= randomValue) return kvp.Key;
+				if (kvp.Value > randomValue) return kvp.Key;
 			}
 			return null;
 		}

@@ -1,10 +1,11 @@
+using System.IO;
 using UnityEngine;
 
 namespace Assets.Core.VPlayer.VpContent
 {
     /// <summary>
-    /// Builds the log path under the data folder; Load returns an empty string and Save does
-    /// nothing.
+    /// The log under the data folder: Load reads it (empty when there is none yet), Save appends a
+    /// report.
     /// </summary>
     internal class VpResult
     {
@@ -18,12 +19,13 @@ namespace Assets.Core.VPlayer.VpContent
         public string Load()
         {
             var result = string.Empty;
-
+            if (File.Exists(_logPath)) result = File.ReadAllText(_logPath);
             return result;
         }
 
         public void Save(string str)
         {
+            File.AppendAllText(_logPath, str);
         }
     }
 }

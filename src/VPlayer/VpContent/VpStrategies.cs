@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using Assets.Core.Extensions;
 using UnityEngine;
 
 namespace Assets.Core.VPlayer.VpContent
@@ -11,8 +13,7 @@ namespace Assets.Core.VPlayer.VpContent
 
         public VpStrategies()
         {
-            // Path of the strategies file under the data folder; Strategies stays empty if Load
-            // adds nothing.
+            // Path of the strategies file under the data folder; Load fills Strategies from it.
             _strtegiesJSON = Application.dataPath + "/Core/VPlayer/Strategies.json";
             Load();
         }
@@ -25,10 +26,15 @@ namespace Assets.Core.VPlayer.VpContent
 
         private void Load()
         {
+            foreach (var strategy in JsonData.ParseFile(_strtegiesJSON))
+            {
+                Strategies[strategy.Key] = new VpStrategy(strategy.Value);
+            }
         }
 
         public void Save()
         {
+            File.WriteAllText(_strtegiesJSON, JsonData.Write(GetStrategies()));
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace Assets.Core.Models.Match3.boosters
             var cells = new System.Collections.Generic.List<Match3Cell>();
             var sHeight = 0f;
             var sWidth = 0f;
-            // For even sizes the block is shifted half a cell forward: with Width 2 and row 5 the
+            // For even sizes the block is shifted half a cell forward: with Height 2 and row 5 the
             // row range is 5 to 6.
             if (Height % 2 == 0)
             {
@@ -35,11 +35,10 @@ namespace Assets.Core.Models.Match3.boosters
             {
                 sWidth = 0.5f;
             }
-            // Rows are spanned by Width and columns by Height, so non-square areas come out
-            // rotated relative to their names.
-            for (int i = (int) (cell.Row - (Width - 1f)/2 + sWidth); i <= (int) (cell.Row + (Width - 1f)/2 + sWidth); i++)
+            // Rows are spanned by Height and columns by Width.
+            for (int i = (int) (cell.Row - (Height - 1f)/2 + sHeight); i <= (int) (cell.Row + (Height - 1f)/2 + sHeight); i++)
             {
-                for (int j = (int) (cell.Col - (Height - 1f)/2+sHeight); j <= (int) (cell.Col + (Height - 1f)/2+sHeight); j++)
+                for (int j = (int) (cell.Col - (Width - 1f)/2+sWidth); j <= (int) (cell.Col + (Width - 1f)/2+sWidth); j++)
                 {
                     // Out-of-board cells are skipped, so blocks at edges hold fewer cells.
                     if (i < Match3Map.Height && j < Match3Map.Width && i>=0 && j>=0)
