@@ -56,8 +56,11 @@ namespace Assets.game.match3.model.skinnerBox
             {
                 if (cell.IsModified) continue;
                 var roll = _map.SinRandom.FromRange(100);
-                if (roll < _complexity.ChainChance && _chains < _complexity.MaxChains)
-                    Steer(cell, around => _availableChains.GetAvailableChains(around, maxTime), chain => chain.CellsChain, chain => chain.ColorChain);
+                if (roll < _complexity.ChainChance)
+                {
+                    if (_chains < _complexity.MaxChains)
+                        Steer(cell, around => _availableChains.GetAvailableChains(around, maxTime), chain => chain.CellsChain, chain => chain.ColorChain);
+                }
                 else if (roll < _complexity.ChainChance + _complexity.CombinationChance)
                     Steer(cell, _availableChains.GetAvailableCombinations, chain => chain.CellsCombination, chain => chain.Color);
                 cell.IsModified = true;
