@@ -27,9 +27,7 @@ public static class Program
                           dialog.BattleList.options[dialog.BattleList.value].text + ", complexity " +
                           dialog.ComplexityList.options[dialog.ComplexityList.value].text + ", attempts " + dialog.AttempsInput.text);
         dialog.StartButton.onClick.Invoke();
-        while (MonoBehaviour.RunFrame())
-        {
-        }
+        while (!dialog.StartButton.interactable) MonoBehaviour.RunFrame();
 
         Console.WriteLine("No | steps | score(finale) | wins/losses | damage min | mean | max | per step | fuuu");
         for (var i = 0; i < dialog.ItemsPlacer.childCount; i++)

@@ -217,9 +217,9 @@ namespace UnityEngine
 
         /// <summary>
         /// The host's frame: advances every waiting coroutine by one frame (one whose wait for
-        /// seconds has not ended keeps waiting). Returns whether any coroutine still waits.
+        /// seconds has not ended keeps waiting).
         /// </summary>
-        public static bool RunFrame()
+        public static void RunFrame()
         {
             foreach (var routine in Waiting.ToArray())
             {
@@ -228,7 +228,6 @@ namespace UnityEngine
                 Waiting.Remove(routine);
                 if (routine.MoveNext()) Waiting.Add(routine);
             }
-            return Waiting.Count > 0;
         }
     }
 
