@@ -53,8 +53,18 @@ public class BoardTests
         map.GameMatch3Vp();
         Assert.Same(map.Record, shown);
         Assert.Equal(ActionType.Interaction, shown[0].Type);
-        Assert.Contains(shown, action => action.Type == ActionType.Destroy);
+        Assert.All(shown.Where(action => action.Type == ActionType.Destroy), action => Assert.True(action.StartTime >= 0.2f));
         Assert.Contains(shown, action => action.Type == ActionType.Move && action.FromCreater);
+    }
+
+    [Fact]
+    public void StartingBoardHasNoLineWithTheBattlesOwnPieces()
+    {
+        var cells = Enumerable.Range(0, 64).Where(id => id % 8 % 3 != 0).Select(id =>
+            "'" + id + "':{'element':'" + ((id / 8 + id % 8 / 3) % 2 == 0 ? "red" : "blue") + "','effect':'frozen'}");
+        var map = Plain("{'value':9,'cells':{" + string.Join(",", cells) + "}}");
+        Assert.Equal(0, map.Score);
+        Assert.Equal(40, map.Count(map.IsHasEffect));
     }
 
     [Fact]

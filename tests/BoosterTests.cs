@@ -96,7 +96,9 @@ public class BoosterTests
         Assert.Equal(new[] {61, 62, 63}, wide.GetCellsForHilight(62).Select(cell => cell.Id));
         Assert.Equal(new[] {25, 26, 27, 28}, wide.GetCellsForHilight(26).Select(cell => cell.Id));
         area.Activate(new List<int> {27});
-        Assert.Equal(new[] {"rg...brg", "gb.t.rgb", "rg...brg"}, new[] {2, 3, 4}.Select(row => Host.Row(map, row)));
+        var hit = map.Record.Where(action => action.Type == ActionType.Destroy).Take(8).Select(action => action.CellId);
+        Assert.Equal(new[] {18, 19, 20, 26, 28, 34, 35, 36}, hit.OrderBy(id => id));
+        Assert.DoesNotContain(map, cell => cell.IsEmpty && cell.Row > 4);
         Assert.Equal(2, ((BuildingElementBase) map[27].Element).Hp);
     }
 
@@ -105,7 +107,8 @@ public class BoosterTests
     {
         var battle = Host.Battle("{\"type\":\"pvp\",\"value\":9,\"tasks\":[{\"element\":\"tower\",\"value\":2}],\"cells\":{\"60\":{\"element\":\"tower\"},\"61\":{\"element\":\"fence\"}}}");
         var pve = Host.Map(battle);
-        var pvp = Host.Map(battle, GameTypes.PvpBattle);
+        var pvp = Host.Map(battle, GameTypes.PvpBattle, visually: true);
+        Assert.All(pvp.Record.Where(action => action.Type == ActionType.Create), action => Assert.True(action.StartTime >= 2));
         Assert.Equal(3, ((BuildingElementBase) pve[60].Element).Hp);
         Assert.Equal(2, ((BuildingElementBase) pvp[60].Element).Hp);
         Assert.Equal(1, ((BuildingElementBase) pvp[61].Element).Hp);

@@ -102,6 +102,7 @@ namespace Assets.Core.Models.Match3
             var view = _map.GameManager.References.Match3View.ElementsView[id];
             var element = (ElementBase) Factory.FactoryManager.Factory.Build(typeof (ElementBase), view.Type, _map, view);
             element.Cell = this;
+            element.StartTime = StartTime;
             return element;
         }
 

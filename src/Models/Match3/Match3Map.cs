@@ -455,18 +455,28 @@ namespace Assets.Core.Models.Match3
             {
                 if (!cell.IsEmpty) continue;
                 var blocked = new List<string>();
-                if (cell.Col >= 2) blocked.Add(LineColor(this[cell.Id - 1], this[cell.Id - 2]));
-                if (cell.Row >= 2) blocked.Add(LineColor(this[cell.Id - Width], this[cell.Id - 2 * Width]));
+                foreach (var pair in new[] {new[] {-1, -2}, new[] {1, 2}, new[] {-1, 1}})
+                {
+                    blocked.Add(LineColor(At(cell.Row, cell.Col + pair[0]), At(cell.Row, cell.Col + pair[1])));
+                    blocked.Add(LineColor(At(cell.Row + pair[0], cell.Col), At(cell.Row + pair[1], cell.Col)));
+                }
                 string id;
-                do id = ElementsGenerator.GetRandomSimple(); while (blocked.Contains(id));
+                var tries = 0;
+                do id = ElementsGenerator.GetRandomSimple(); while (blocked.Contains(id) && ++tries < 100);
                 cell.SetElement(id, Visually);
             }
             _tuner.TuneMapSecondPass(this);
         }
 
+        private Match3Cell At(int row, int col)
+        {
+            return row < 0 || col < 0 || row >= Height || col >= Width ? null : this[KeysMassive[row, col]];
+        }
+
+        /// <summary>The colour of two pieces that would make a line with a third of it.</summary>
         private string LineColor(Match3Cell first, Match3Cell second)
         {
-            return CanChain(first) && CanChain(second) && first.Element.Description.FriendId == second.Element.Description.FriendId
+            return first != null && second != null && CanChain(first) && CanChain(second) && first.Element.Description.FriendId == second.Element.Description.FriendId
                 ? first.Element.Description.FriendId
                 : null;
         }
@@ -535,8 +545,13 @@ namespace Assets.Core.Models.Match3
             var scores = GameManager.References.ScoresView;
             foreach (var chain in chains)
             {
+                // The line goes once its last piece is in place.
+                var time = chain.Max(cell => Mathf.Max(cell.StartTime, cell.Element.StartTime));
+                foreach (var cell in chain) cell.Element.StartTime = time;
                 var shape = ChainShape(chain);
-                var center = chain[chain.Count / 2];
+                var pieces = chain.Where(cell => !IsHasEffect(cell)).ToList();
+                if (pieces.Count == 0) pieces = chain;
+                var center = pieces[pieces.Count / 2];
                 var points = scores.GetPoints(shape) * _scoreModifier;
                 center.Element.AddScore(ActionType.Destroy, new ScoreRecord
                 {
@@ -552,6 +567,7 @@ namespace Assets.Core.Models.Match3
                 {
                     if (building.IsEmpty || building.Element.IsHarvested) continue;
                     building.Element.IsHarvested = true;
+                    building.Element.StartTime = Mathf.Max(building.Element.StartTime, time);
                     HitCell(building, GlobalDamageModifer);
                 }
             }

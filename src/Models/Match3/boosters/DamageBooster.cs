@@ -17,6 +17,9 @@ namespace Assets.Core.Models.Match3.boosters
         protected override void ActivateBooster(List<int> cells)
         {
             foreach (var cell in GetCells(cells[0])) Map.HitCell(cell, Damage);
+            // A use on a target goes on as a turn without a step; the opening damage (-1) comes
+            // before the pieces exist.
+            if (cells[0] >= 0) Map.GameMatch3NoStep();
         }
 
         protected virtual List<Match3Cell> GetCells(int cellId)
