@@ -26,7 +26,16 @@ public static class Program
         Console.WriteLine("Zone " + dialog.ZoneList.options[dialog.ZoneList.value].text + ", battle " +
                           dialog.BattleList.options[dialog.BattleList.value].text + ", complexity " +
                           dialog.ComplexityList.options[dialog.ComplexityList.value].text + ", attempts " + dialog.AttempsInput.text);
-        dialog.StartButton.onClick.Invoke();
+        try
+        {
+            dialog.StartButton.onClick.Invoke();
+        }
+        catch (FormatException exception)
+        {
+            // The host logs what a click's handler throws, as Unity does, and the dialog stays as it was.
+            Console.Error.WriteLine(exception.Message);
+            return 1;
+        }
         while (!dialog.StartButton.interactable) MonoBehaviour.RunFrame();
 
         Console.WriteLine("No | steps | score(finale) | wins/losses | damage min | mean | max | per step | fuuu");
