@@ -27,14 +27,14 @@ public class BoosterTests
     [Fact]
     public void AddElementPutsTheCellsColourBonusNearTheCentreAndRefusesBuildings()
     {
-        var map = Board("rgbrgbrg", "gbrgbrgb", "rgbrgbrg", "gbrtbrgb", "rgb.gbrg", "gbrgbrgb", "rgbrgbrg", "gbrgbrgb");
+        var map = Board("rgbrgbrg", "gbrgbrgb", "rgbrgbrg", "gbrgbrgb", "rgb.tbrg", "gbrgbrgb", "rgbrgbrg", "gbrgbrgb");
         var booster = Booster(map, "add_element");
-        Assert.False(booster.CheckActivate(new List<int> {27}) || booster.CheckActivate(new List<int>()) || booster.CheckActivate(null));
+        Assert.False(booster.CheckActivate(new List<int> {36}) || booster.CheckActivate(new List<int>()) || booster.CheckActivate(null));
         Assert.True(booster.CheckActivate(new List<int> {35}) && booster.CheckActivate(new List<int> {28}));
-        Assert.Equal(new[] {36}, booster.GetTargetCells());
-        booster.Activate(new List<int> {36});
-        Assert.True(map.IsBonus(map[36]));
-        Assert.Equal("green", map[36].Element.Description.FriendId);
+        Assert.Equal(new[] {28}, booster.GetTargetCells());
+        booster.Activate(new List<int> {28});
+        Assert.True(map.IsBonus(map[28]));
+        Assert.Equal("blue", map[28].Element.Description.FriendId);
     }
 
     [Fact]
