@@ -468,7 +468,8 @@ namespace Assets.Core.Models.Match3
             _tuner.TuneMapSecondPass(this);
         }
 
-        private Match3Cell At(int row, int col)
+        /// <summary>The cell at that row and column, or null off the board.</summary>
+        internal Match3Cell At(int row, int col)
         {
             return row < 0 || col < 0 || row >= Height || col >= Width ? null : this[KeysMassive[row, col]];
         }
@@ -624,14 +625,14 @@ namespace Assets.Core.Models.Match3
                             step = true;
                             continue;
                         }
-                        var above = row > 0 ? this[KeysMassive[row - 1, col]] : null;
-                        var teleport = _cells.FirstOrDefault(other => other.TeleportOut == cell && CanMove(other));
+                        var above = At(row - 1, col);
+                        Match3Cell teleport;
                         if (above != null && CanMove(above))
                         {
                             Record.RecordSorting(above.Element, cell.Id, above.Id, LinkDirection.Up);
                             Match3Cell.Exchange(above, cell);
                         }
-                        else if (teleport != null)
+                        else if ((teleport = _cells.FirstOrDefault(other => other.TeleportOut == cell && CanMove(other))) != null)
                         {
                             Record.RecordTeleport(teleport.Element, cell.Id, teleport.Id);
                             Match3Cell.Exchange(teleport, cell);

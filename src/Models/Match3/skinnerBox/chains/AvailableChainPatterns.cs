@@ -15,21 +15,14 @@ namespace Assets.Core.Models.Match3.skinnerBox.chains
 
         protected void Combine(int row1, int col1, int row2, int col2, int rowFrom, int colFrom)
         {
-            var first = At(row1, col1);
-            var second = At(row2, col2);
-            var from = At(rowFrom, colFrom);
+            var first = Map.At(CellTo.Row + row1, CellTo.Col + col1);
+            var second = Map.At(CellTo.Row + row2, CellTo.Col + col2);
+            var from = Map.At(CellTo.Row + rowFrom, CellTo.Col + colFrom);
             if (first == null || second == null || from == null) return;
             CellsCombination.Add(first);
             CellsCombination.Add(second);
             CellsCombination.Add(from);
             CellFrom = from;
-        }
-
-        private Match3Cell At(int row, int col)
-        {
-            row += CellTo.Row;
-            col += CellTo.Col;
-            return row < 0 || col < 0 || row >= Match3Map.Height || col >= Match3Map.Width ? null : Map[Map.KeysMassive[row, col]];
         }
     }
 
