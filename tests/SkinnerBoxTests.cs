@@ -1,7 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
+using Assets.Core.Manager;
 using Assets.Core.Models.Match3;
 using Assets.Core.Models.PvEMaps.complexity;
+using Assets.Core.Models.Randoms;
 using Assets.game.match3.model.skinnerBox;
 using Assets.game.match3.model.skinnerBox.chains;
 using Xunit;
@@ -114,5 +118,43 @@ public class SkinnerBoxTests
         box.IncStep();
         box.Process(false);
         Assert.Equal("red", chain[58].Element.Description.Id);
+    }
+
+    [Fact]
+    public void CombinationThatWouldLineUpAtOnceIsSkippedAndChainsStopAtTheCap()
+    {
+        var combination = Board("########", "########", "########", "########", "##r#####", "##r#####", "##.#####", "rrg#####");
+        New(combination, 50, "blue");
+        var box = new SkinnerBox(combination, combination.ElementsGenerator, new BattleComplexityView(Host.Node("{\"combination_chance\":100}")));
+        box.Process(false);
+        Assert.Equal("blue", combination[50].Element.Description.Id);
+        Assert.True(combination[50].IsModified);
+
+        var chains = Board("########", "########", "########", "########", "########", "########", "########", "rr.#.gg#");
+        New(chains, 58, "blue");
+        New(chains, 60, "blue");
+        box = new SkinnerBox(chains, chains.ElementsGenerator, new BattleComplexityView(Host.Node("{\"chain_chance\":100,\"max_chains\":1}")));
+        box.IncIteration(0);
+        box.Process(false);
+        Assert.Equal(1, new[] {58, 60}.Count(id => chains[id].Element.Description.Id != "blue"));
+    }
+
+    [Fact]
+    public async Task TurnsEndWhenEveryNewPieceIsGivenACombination()
+    {
+        var manager = new GameManager();
+        manager.References.BattleComplexitiesView["always"] = new BattleComplexityView(Host.Node("{\"combination_chance\":100}"));
+        var map = new Match3MapVirtualPlayer(GameTypes.PvEBattle, manager, Host.Content("1"), new SinRandomModel(1000), Host.Behaviour, new List<int>(), false);
+        map.SetComplexity("always");
+        var turns = Task.Run(() =>
+        {
+            map.Create();
+            while (map.SpentSteps < 10)
+            {
+                var variant = map.CheckFieldAvailable()[0];
+                map.ProcessingActions(variant.CellFrom, variant.CellTo);
+            }
+        });
+        Assert.Same(turns, await Task.WhenAny(turns, Task.Delay(TimeSpan.FromSeconds(30))));
     }
 }

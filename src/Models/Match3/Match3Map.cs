@@ -413,7 +413,7 @@ namespace Assets.Core.Models.Match3
             direction = link.Key.ToString();
             if (!CanMove(c1) || !CanSwitch(c1) || !CanMove(c2) || !CanSwitch(c2)) return 1;
             Match3Cell.Exchange(c1, c2);
-            var made = FindChains().Any(chain => chain.Contains(c1) || chain.Contains(c2));
+            var made = InLine(new[] {c1, c2});
             Match3Cell.Exchange(c1, c2);
             return made ? 3 : 2;
         }
@@ -507,6 +507,12 @@ namespace Assets.Core.Models.Match3
                 chains.Add(chain);
             }
             return chains;
+        }
+
+        /// <summary>True when one of the cells stands in a line.</summary>
+        internal bool InLine(IEnumerable<Match3Cell> cells)
+        {
+            return FindChains().Any(chain => chain.Intersect(cells).Any());
         }
 
         private void AddLines(List<List<Match3Cell>> lines, Func<int, int, Match3Cell> at)

@@ -58,31 +58,42 @@ namespace Assets.game.match3.model.skinnerBox
                 var roll = _map.SinRandom.FromRange(100);
                 if (roll < _complexity.ChainChance)
                 {
-                    if (_chains < _complexity.MaxChains)
-                        Steer(cell, around => _availableChains.GetAvailableChains(around, maxTime), chain => chain.CellsChain, chain => chain.ColorChain);
+                    // A steered chain counts at once, so one pass stays within the turn's cap.
+                    if (_chains < _complexity.MaxChains &&
+                        Steer(cell, around => _availableChains.GetAvailableChains(around, maxTime), chain => chain.CellsChain, chain => chain.ColorChain, true))
+                        _chains++;
                 }
                 else if (roll < _complexity.ChainChance + _complexity.CombinationChance)
-                    Steer(cell, _availableChains.GetAvailableCombinations, chain => chain.CellsCombination, chain => chain.Color);
+                    Steer(cell, _availableChains.GetAvailableCombinations, chain => chain.CellsCombination, chain => chain.Color, false);
                 cell.IsModified = true;
             }
         }
 
-        /// <summary>Gives the new pieces of the first pattern near the cell that holds it the pattern's colour.</summary>
-        private void Steer(Match3Cell cell, Func<Match3Cell, List<AvailableChain>> find,
-            Func<AvailableChain, List<Match3Cell>> cellsOf, Func<AvailableChain, string> colorOf)
+        /// <summary>
+        /// Gives the new pieces of the first pattern near the cell that holds it the pattern's colour.
+        /// Without makesLine a pattern whose colouring would line up at once is skipped: a combination
+        /// only sets up a move. True when a pattern was coloured.
+        /// </summary>
+        private bool Steer(Match3Cell cell, Func<Match3Cell, List<AvailableChain>> find,
+            Func<AvailableChain, List<Match3Cell>> cellsOf, Func<AvailableChain, string> colorOf, bool makesLine)
         {
             var around = _map.GetAllCells(other => Math.Abs(other.Row - cell.Row) <= 2 && Math.Abs(other.Col - cell.Col) <= 2);
             foreach (var chain in around.SelectMany(find))
             {
                 var color = colorOf(chain);
                 if (!cellsOf(chain).Contains(cell) || string.IsNullOrEmpty(color)) continue;
-                foreach (var wild in cellsOf(chain).Where(other => other.Element is Simple && other.Element.IsNew && !other.IsModified))
+                var wilds = cellsOf(chain).Where(other => other.Element is Simple && other.Element.IsNew && !other.IsModified).ToList();
+                var views = wilds.Select(wild => wild.Element.Description).ToList();
+                foreach (var wild in wilds) wild.Element.Description = _map.GameManager.References.Match3View.ElementsView[color];
+                if (!makesLine && _map.InLine(wilds))
                 {
-                    wild.Element.Description = _map.GameManager.References.Match3View.ElementsView[color];
-                    wild.IsModified = true;
+                    for (var i = 0; i < wilds.Count; i++) wilds[i].Element.Description = views[i];
+                    continue;
                 }
-                return;
+                foreach (var wild in wilds) wild.IsModified = true;
+                return true;
             }
+            return false;
         }
     }
 }
