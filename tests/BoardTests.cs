@@ -164,10 +164,10 @@ public class BoardTests
     }
 
     [Fact]
-    public void HarvestBreaksEffectsAndTakesTheTriggersUnderIt()
+    public void HarvestBreaksEffectsTakesTheTriggersUnderItAndLeavesItems()
     {
-        var map = Plain();
-        Host.Paint(map, "rgbrgbrg", "gbrgbrgb", "rgbrgbrg", "gbrgbrgb", "rgbrgbrg", "gbrgbrgb", "rgbrgbrg", "rrrybpyp");
+        var map = Plain("{'value':9,'tasks':[{'element':'tower','value':2},{'element':'ice','value':4},{'type':'dropdown','element':'dropdown','value':3}]}");
+        Host.Paint(map, "rgbrgbrg", "gbrgbrgb", "rgbrgbrg", "gbrgbrgb", "rgbrgbrg", "gbrgbrgb", "bbBdgbrg", "rrrybpyp");
         map[56].SetTaskElement("ice", false);
         map[57].SetTaskElement("ice", false);
         map[58].Element.SetEffect("frozen", new Dictionary<string, object>());
@@ -175,10 +175,24 @@ public class BoardTests
         Assert.Equal("..rybpyp", Host.Row(map, 7));
         Assert.False(map.IsHasEffect(map[58]) || map.IsTrigger(map[56], "ice") || map.IsTrigger(map[57], "ice"));
         Assert.Equal(2, map.Tasks[1].Count);
+        var destroys = map.Record.Where(action => action.Type == ActionType.Destroy).ToList();
+        Assert.All(destroys.Where(action => action.Element.Id == "ice"), ice =>
+            Assert.Equal(destroys.Single(action => action.CellId == ice.CellId && action.Element.Id == "red").StartTime, ice.StartTime));
+        Assert.Equal("...d....", Host.Row(map, 6));
+        Assert.Equal(0, map.Tasks[2].Count);
     }
 
     [Fact]
-    public void ShiftDownFillsThroughTeleportsAndCreatorsAndCollectsDropdowns()
+    public void BuildingBesideTheSwapsLineAndTheCascadesLineTakesTwoHits()
+    {
+        var map = Plain();
+        Host.Paint(map, "rgbrgbrg", "gbrgbrgb", "rgbrgbrg", "gbrgbrgb", "rgbrgbrg", "ypggbrgb", "ybrrgbrg", "grptbrgb");
+        map.ProcessingActions(57, 49);
+        Assert.Equal(1, ((BuildingElementBase) map[59].Element).Hp);
+    }
+
+    [Fact]
+    public void ShiftDownFillsThroughTeleportsCreatorsAndSlidesAndCollectsDropdowns()
     {
         var map = Plain("{'value':9,'tasks':[{'type':'dropdown','element':'dropdown','value':3}],'cells':{'0':{'creater':true}," +
                         "'1':{'creater':true},'33':{'element':'emptycell'},'25':{'teleport_out':41},'63':{'dropdown':true}}}");
@@ -190,6 +204,14 @@ public class BoardTests
         Assert.Equal(6, map.Count(cell => cell.Element != null && cell.Element.IsNew));
         Assert.Equal(1, map.Tasks[0].Count);
         Assert.True(map.ShiftDownMapIteration());
+
+        var slides = Plain();
+        Host.Paint(slides, "rgbrgbrg", "gbrgbrgb", "rgbtgbrg", "gbr.brgb", "rgb.gbrg", "gbrgbrgb", "rgbrgbrg", "gbrgbrgb");
+        Assert.False(slides.ShiftDownMapIteration());
+        Assert.Equal(new[] {2, 10}, slides.Where(cell => cell.IsEmpty).Select(cell => cell.Id));
+        var moves = slides.Record.Where(action => action.MoveToId == 27 && action.LinkDirection == LinkDirection.Left).ToList();
+        Assert.Equal(2, moves.Count);
+        Assert.All(moves, action => Assert.Equal(new[] {18, Mathf.Sqrt(2) / 8}, new[] {action.MoveFromId, action.Duration}));
     }
 
     [Fact]

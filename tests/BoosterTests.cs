@@ -99,7 +99,8 @@ public class BoosterTests
         var hit = map.Record.Where(action => action.Type == ActionType.Destroy).Take(8).Select(action => action.CellId);
         Assert.Equal(new[] {18, 19, 20, 26, 28, 34, 35, 36}, hit.OrderBy(id => id));
         Assert.DoesNotContain(map, cell => cell.IsEmpty && cell.Row > 4);
-        Assert.Equal(2, ((BuildingElementBase) map[27].Element).Hp);
+        // The area's hit, and one from the line that a piece sliding in under the tower makes.
+        Assert.Equal(1, ((BuildingElementBase) map[27].Element).Hp);
     }
 
     [Fact]

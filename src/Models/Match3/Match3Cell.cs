@@ -121,9 +121,11 @@ namespace Assets.Core.Models.Match3
             if (activateBonus && bonus != null) bonus.Fire();
         }
 
-        internal void ClearTrigger()
+        /// <summary>The trigger goes at the start given: when the piece above it went.</summary>
+        internal void ClearTrigger(float startTime)
         {
             if (Trigger == null) return;
+            Trigger.StartTime = startTime;
             _map.Record.RecordElHarvesting(new ClearElementParams(_map.Visually, string.Empty, Trigger, null));
             _map.CountTask(Trigger.Id);
             Trigger = null;
@@ -135,9 +137,10 @@ namespace Assets.Core.Models.Match3
             ClearElement(null, _map.Visually, string.Empty, true);
         }
 
+        /// <summary>Anything but a hole, and an item, which leaves only through an exit.</summary>
         public bool IsDestroyable()
         {
-            return Element != null && Element.Description.Category != "empty";
+            return Element != null && Element.Description.Category != "empty" && !_map.IsDropdown(this);
         }
     }
 }

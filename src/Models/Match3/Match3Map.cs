@@ -604,13 +604,15 @@ namespace Assets.Core.Models.Match3
 
         private void Smash(Match3Cell cell, int[] cells)
         {
+            var start = cell.Element.StartTime;
             cell.ClearElement(cells, Visually, string.Empty, true);
-            cell.ClearTrigger();
+            cell.ClearTrigger(start);
         }
 
         /// <summary>
-        /// Moves pieces down into empty cells (through teleports), fills creators from the generator
-        /// and collects dropdown items that reach an exit. True when nothing moved.
+        /// Moves pieces down into empty cells (through teleports), fills creators from the generator,
+        /// collects dropdown items that reach an exit and slides pieces under elements that can't
+        /// move. True when nothing moved.
         /// </summary>
         public bool ShiftDownMapIteration()
         {
@@ -652,9 +654,32 @@ namespace Assets.Core.Models.Match3
                         step = true;
                     }
                 }
+                if (!step) step = Slide();
                 moved |= step;
             } while (step);
             return !moved;
+        }
+
+        /// <summary>
+        /// Once nothing falls straight, the uppermost empty cell under an element that can't move
+        /// takes a movable piece from up-left or up-right. True when a piece slid.
+        /// </summary>
+        private bool Slide()
+        {
+            foreach (var cell in _cells.Where(cell => cell.IsEmpty))
+            {
+                var above = At(cell.Row - 1, cell.Col);
+                if (above == null || above.IsEmpty || CanMove(above)) continue;
+                foreach (var side in new[] {LinkDirection.Left, LinkDirection.Right})
+                {
+                    var from = At(cell.Row - 1, cell.Col + (side == LinkDirection.Left ? -1 : 1));
+                    if (from == null || !CanMove(from)) continue;
+                    Record.RecordSorting(from.Element, cell.Id, from.Id, side);
+                    Match3Cell.Exchange(from, cell);
+                    return true;
+                }
+            }
+            return false;
         }
 
         /// <summary>A DropDown game drops a new item once enough steps passed and fewer than its goal are out.</summary>

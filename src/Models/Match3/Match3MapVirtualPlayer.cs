@@ -135,6 +135,7 @@ namespace Assets.Core.Models.Match3 {
             _scoreModifier = 1;
             _chainsCount = 0;
             Harvesting();
+            UncheckHarvested();
             while (cycle) {
                 _skinnerBox.IncIteration(_chainsCount);
 
