@@ -117,12 +117,12 @@ public class BoardTests
     {
         const string cells = "{'value':9,'cells':{'0':{'creater':true},'56':{'dropdown':true},'9':{'trigger':'ice'}," +
                              "'10':{'element':'tower','effect':'frozen'},'11':{'element':'red','effect':'web'},'12':{'effect':'web'}," +
-                             "'13':{'element':'emptycell'},'14':{'element':'infects'}}}";
+                             "'13':{'element':'emptycell'},'14':{'element':'infects'},'15':{'element':'tower','effect':'web'}}}";
         var map = Plain(cells);
         Assert.True(map[0].IsCreator && map[56].IsDropdown && !map[1].IsCreator && !map[57].IsDropdown);
         Assert.True(map.IsTrigger(map[9], "ice") && map.CanChain(map[9]));
         Assert.Equal(new[] {"tower", "red", "emptycell", "infects"}, new[] {10, 11, 13, 14}.Select(id => map[id].Element.Id));
-        Assert.Equal(new[] {"frozen", "web", "web"}, new[] {10, 11, 12}.Select(id => map[id].Element.Effect.Id));
+        Assert.Equal(new[] {"frozen", "web", "web", "web"}, new[] {10, 11, 12, 15}.Select(id => map[id].Element.Effect.Id));
         Assert.True(map.IsSimple(map[12]) && !map[11].Element.IsNew);
         Assert.Equal(1, ((BuildingElementBase) map[14].Element).Hp);
         var pvp = Plain(cells, GameTypes.PvpBattle);
@@ -266,6 +266,11 @@ public class BoardTests
         var swap = map.Record.Last();
         Assert.Equal(ActionType.Interaction, swap.Type);
         Assert.Equal(new[] {0.3f, 0.5f}, new[] {swap.StartTime, map[9].StartTime});
+
+        map.Record.MoveFromTo(map[0].Element, 0, 7);
+        var special = map.Record.Last();
+        Assert.True(special.SpecialMove);
+        Assert.Equal(new[] {0f, 1f, 1f}, new[] {special.StartTime, special.Duration, map[7].StartTime});
     }
 
     [Fact]

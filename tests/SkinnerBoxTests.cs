@@ -86,6 +86,11 @@ public class SkinnerBoxTests
         Assert.Equal("red", chains.GetAvailableChain(map[58], AvailableChainType.LeftTwoUp, time).ColorChain);
         Assert.Null(chains.GetAvailableChain(map[58], AvailableChainType.LeftTwoUp, time + 0.3f));
         Assert.Null(chains.GetAvailableChain(map[59], AvailableChainType.LeftTwoUp, time));
+        var same = chains.AvailableChainDictionary[AvailableChainType.LeftTwoUp](map[58]);
+        Assert.True(same.CheckChain(time));
+        map[56].SetElement("green", false).IsNew = false;
+        map[57].SetElement("green", false).IsNew = false;
+        Assert.True(same.CheckChain(time) && same.ColorChain == "green");
         New(map, 56, "red");
         New(map, 57, "red");
         Assert.Null(chains.GetAvailableChain(map[58], AvailableChainType.LeftTwoUp, time));

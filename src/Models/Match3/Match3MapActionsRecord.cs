@@ -254,7 +254,7 @@ namespace Assets.Core.Models.Match3 {
 			    CellId = toId,
 			    Cells = new List<int> {toId},
 			    Duration = distance,
-			    StartTime = _map[toId].StartTime,
+			    StartTime = _map[fromId].StartTime,
 				SpecialMove = true
 			});
 		}

@@ -143,9 +143,9 @@ namespace Assets.Core.Models.Match3
 					        }
 					    }
 
-					    // Only first-set effects are applied here. Other effects are left to the
-					    // second pass.
-					    if (NotEmpty(cellDescr.Effect) && _firstEffectsSet.Contains(cellDescr.Effect) && cellDescr.Effect != "empty")
+					    // The second pass skips the cells placed here, so their effect, of either set,
+					    // is applied here.
+					    if (NotEmpty(cellDescr.Effect) && cellDescr.Effect != "empty")
 						{
 							var effect = cellDescr.Effect;
 							newElement.SetEffect(effect, map.Effects.GetNode(effect));

@@ -159,6 +159,9 @@ namespace Assets.Core.Models.Match3.skinnerBox.chains
                 return false;
             }
 
+            // Reset because CheckChain may run more than once on the same instance.
+            ColorChain = string.Empty;
+
             foreach (Match3Cell cell in CellsChain)
             {
                 if (!Map.CanChain(cell))
@@ -168,8 +171,6 @@ namespace Assets.Core.Models.Match3.skinnerBox.chains
 
                 if (!cell.Element.IsNew || cell.IsModified)
                 {
-                    // ColorChain is not reset here, so a second call on the same instance keeps
-                    // the colour from the first.
                     if (!string.IsNullOrEmpty(ColorChain) && ColorChain != cell.Element.Description.FriendId)
                     {
                         return false;
