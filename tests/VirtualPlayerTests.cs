@@ -77,13 +77,15 @@ public class VirtualPlayerTests
     }
 
     [Fact]
-    public void ZeroAttemptsStartNothingAndAGoodCountAfterItStarts()
+    public void ZeroAttemptsStartNothingAndAGoodCountAfterItOrAfterAZoneIsChosenStarts()
     {
         var dialog = Dialog();
         Assert.Equal(string.Empty, Play(dialog, "0"));
         Assert.Equal(0, dialog.ItemsPlacer.childCount);
         Assert.NotEqual(string.Empty, Play(dialog, "2"));
         Assert.Equal(1, dialog.ItemsPlacer.childCount);
+        dialog.OnSelectZone(0);
+        Assert.NotEqual(string.Empty, Play(dialog, "1"));
     }
 
     [Fact]

@@ -153,9 +153,11 @@ namespace Assets.Core.VPlayer
         {
             if (!_inited) return;
             _currentZone = ZoneList.options[ZoneList.value].text;
-            // Start stays blocked until a battle of the new zone is selected and SetParams runs.
+            // Start stays blocked until a battle of the new zone is selected and SetParams runs. The
+            // refilled list shows its first battle and tells no change, so that battle is selected here.
             _prepared = false;
             FillBattles();
+            OnSelectBattle(BattleList.value);
         }
 
         private void FillBattles()
