@@ -334,11 +334,8 @@ namespace Assets.Core.VPlayer
             }
 
             // Отсортировать по весу и взять самый вес
-            var ss = variants.OrderBy(available => available.Weight);
             // Ascending order, last item: the heaviest chain; null if there are no variants.
-            var chain = ss.LastOrDefault();
-
-            return chain;
+            return variants.OrderBy(available => available.Weight).LastOrDefault();
         }
 
         private void OnStartTurn(int i)

@@ -344,7 +344,7 @@ namespace Assets.Core.Models.Match3 {
 
             // The "nothing" effect, or an element that is its own cell's trigger, is removed
             // instantly with no destroy animation.
-            var isDmgEffect = effect == "nothing" || (object)element.Cell.Trigger == element;
+            var isDmgEffect = effect == "nothing" || element.Cell.Trigger == element;
             var duration = isDmgEffect ? 0 : element.DestroyDuration;
 
             Add(new ActionRecord

@@ -92,7 +92,7 @@ namespace Assets.Core.Models.Match3 {
                 c1.Element.Interact(c2, direction);
             }
             if (Visually) {
-                if (OnExchange != null) OnExchange((int) process, cell1, cell2, string.Empty);
+                if (OnExchange != null) OnExchange(process, cell1, cell2, string.Empty);
             } else {
                 if (process != 1 && process != 0) {
                     GameMatch3Vp();
@@ -146,7 +146,7 @@ namespace Assets.Core.Models.Match3 {
 
                 var quotesElements = new List<ElementBase>();
                 // An element covering several cells is iterated only once per pass.
-                foreach (var cell in (this)) {
+                foreach (var cell in this) {
                     if (cell.IsEmpty) continue;
                     if (quotesElements.Contains(cell.Element)) continue;
                     cell.Element.Iteration();
@@ -164,7 +164,7 @@ namespace Assets.Core.Models.Match3 {
                     if (!cycle && !doTurn) {
                         SetMaxTimeAllCells();
                         var quotesSteps = new List<ElementBase>();
-                        foreach (var cell in (this)) {
+                        foreach (var cell in this) {
                             if (cell.IsEmpty) continue;
                             if (quotesSteps.Contains(cell.Element)) continue;
                             cell.Element.Step();
@@ -184,7 +184,7 @@ namespace Assets.Core.Models.Match3 {
                         }
 
                         var quotesEndSteps = new List<ElementBase>();
-                        foreach (var cell in (this)) {
+                        foreach (var cell in this) {
                             if (cell.IsEmpty) continue;
                             if (quotesEndSteps.Contains(cell.Element)) continue;
                             cell.Element.EndStep();
