@@ -452,9 +452,9 @@ namespace Assets.Core.VPlayer
                     if (play.Value.FirstExchange.Count > 0)
                     {
                         // Two-digit cells, e.g. 3 and 12 give ", 03-12".
-                        first += ", " + FormatToo(play.Value.FirstExchange[0]) + "-" + FormatToo(play.Value.FirstExchange[1]);
+                        first += ", " + FormatTwo(play.Value.FirstExchange[0]) + "-" + FormatTwo(play.Value.FirstExchange[1]);
                     }
-                    winSeeds += "[" + FormatFive(play.Value.Seed) + ", " + FormatToo(play.Value.Steps) + first + "]";
+                    winSeeds += "[" + FormatFive(play.Value.Seed) + ", " + FormatTwo(play.Value.Steps) + first + "]";
                 }
                 else // если поражение:
                 {
@@ -471,7 +471,7 @@ namespace Assets.Core.VPlayer
                         failSeeds += "\n";
                     }
 
-                    failSeeds += "[" + FormatFive(play.Value.Seed) + ", " + FormatToo(play.Value.FuuuFactor) + "%]";
+                    failSeeds += "[" + FormatFive(play.Value.Seed) + ", " + FormatTwo(play.Value.FuuuFactor) + "%]";
                 }
             }
 
@@ -527,7 +527,7 @@ namespace Assets.Core.VPlayer
             Debug.Log(_manager.TsNow - _dt);
         }
 
-        private string FormatToo(int n)
+        private string FormatTwo(int n)
         {
             return string.Format("{0:D2}", n);
         }

@@ -48,14 +48,14 @@ namespace Assets.Core.VPlayer
         /// </summary>
         private void AddProperty(string key, object value)
         {
-            var value1 = new Dictionary<string, object>((IDictionary<string, object>) value);
+            var dictionary = new Dictionary<string, object>((IDictionary<string, object>) value);
             Properties.Add(key, new PropertyView
             {
                 Id = key,
-                Name = value1.GetString("name", string.Empty),
-                DefaultWeight = value1.GetInt("default_weight"),
-                IsSingle = value1.GetBool("is_single", true),
-                HasElementsList = value1.GetBool("has_elements_list")
+                Name = dictionary.GetString("name", string.Empty),
+                DefaultWeight = dictionary.GetInt("default_weight"),
+                IsSingle = dictionary.GetBool("is_single", true),
+                HasElementsList = dictionary.GetBool("has_elements_list")
             });
         }
     }

@@ -153,11 +153,11 @@ namespace Assets.Core.Models.Match3 {
                     quotesElements.Add(cell.Element);
                 }
                 
-                var ha = Harvesting();
+                var harvested = Harvesting();
                 UncheckHarvested();
 
                 // The loop continues while shifting still happened or anything was harvested.
-                cycle = !doIteration || ha;
+                cycle = !doIteration || harvested;
                 if (!isSpecial) {
                     var cooldowns = GetAllCells(IsCooldown).ToList();
                     foreach (var cell in cooldowns) cell.Element.IterationProcessCooldown();

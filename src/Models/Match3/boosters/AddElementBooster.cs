@@ -83,11 +83,11 @@ namespace Assets.Core.Models.Match3.boosters
             float dist = 9999f;
             // On an 8x8 board the centre is (4, 4), which falls between cells, so ties are
             // resolved by the strict less-than below: the first cell met wins.
-            var tatgetPos = new Vector2(Match3Map.Width/2f, Match3Map.Height/2f);
+            var centerPos = new Vector2(Match3Map.Width/2f, Match3Map.Height/2f);
             foreach (Match3Cell target in targets)
             {
-                var v1 = new Vector2(target.Col, target.Row);
-                float deltaDist = (tatgetPos - v1).magnitude;
+                var cellPos = new Vector2(target.Col, target.Row);
+                float deltaDist = (centerPos - cellPos).magnitude;
                 if (deltaDist < dist)
                 {
                     dist = deltaDist;
